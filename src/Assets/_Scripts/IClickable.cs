@@ -1,0 +1,5 @@
+public interface IClickable
+{
+    void Clicked();
+    void UnClicked();
+}
