@@ -105,7 +105,7 @@ public class ExportBehaviour : MonoBehaviour
                 script += $"  Limb{i}.GetComponent<CirculationBehaviour>().IsPump = false;\n";
                 script += $"  Limb{i}.GetComponent<LimbBehaviour>().HasLungs = false;\n";
             }
-            if (limb.RoughClassification == LimbBehaviour.BodyPart.Chest)
+            if (limb.RoughClassification == LimbBehaviour.BodyPart.Torso)
             {
                 script += $"  Limb{i}.GetComponent<LimbBehaviour>().IsLethalToBreak = true;\n";
                 script += $"  Limb{i}.GetComponent<LimbBehaviour>().HasBrain = true;\n";
