@@ -117,7 +117,7 @@ Where several active objects share a name, NAME#k is the k-th in hierarchy order
         }
         foreach (var go in Engine.Scene)
         {
-            Console.WriteLine($"{PathOf(go)}{(go.activeInHierarchy ? "" : " [inactive]")} pos {go.transform.position} rot {go.transform.rotation}");
+            Console.WriteLine($"{PathOf(go)}{(go.activeInHierarchy ? "" : " [inactive]")}{(go.layer != 0 ? $" layer {go.layer}" : "")} pos {go.transform.position} rot {go.transform.rotation}");
             foreach (var c in go.GetComponents<Component>().Where(c => !(c is Transform)))
             {
                 var fields = c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)

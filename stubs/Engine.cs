@@ -187,7 +187,7 @@ namespace UnityEngine
                 body.Step(Time.deltaTime);
             Resume(true);
             Time.time += Time.deltaTime;
-            for (var due = destroys.FirstOrDefault(d => d.time < Time.time); due.obj != null; due = destroys.FirstOrDefault(d => d.time < Time.time))
+            for (var due = destroys.FirstOrDefault(d => d.time < Time.time); (object)due.obj != null; due = destroys.FirstOrDefault(d => d.time < Time.time))
             {
                 destroys.Remove(due);
                 DestroyNow(due.obj);
