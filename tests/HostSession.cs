@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Runs the host as a user would: one new process a session, with its own home folder (where exports go)
@@ -11,6 +12,18 @@ public static class HostSession
     public const string Import = "press Import\npick {dir}/skin.png\npick flesh.png\npick bone.png";
 
     public static string Place(float x, float y, string entry = "LimbEntry(Clone)") => $"move -3 -1.8\nover {entry}\ndown\nmove {x} {y}\nup";
+
+    public static string Drag(float x0, float y0, float x1, float y1) => $"move {x0} {y0}\ndown\nmove {x1} {y1}\nup";
+
+    public static string RightClick(float x, float y) => $"move {x} {y}\ndown 1\nup 1";
+
+    public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+
+    // The labels of the buttons under parent, in order, as the last `show` printed them.
+    public static string Labels(string output, string parent) => string.Join("|", Regex.Matches(output.Split("\nMain Camera pos").Last(),
+        Regex.Escape(parent) + @"/[^\n]*/Label(#\d+)? pos[^\n]*\n  TextMeshProUGUI: text=([^,\n]*)").Select(m => m.Groups[2].Value));
+
+    public static string Creatures(string dir) => Path.Combine(dir, ".config", "unity3d", "DefaultCompany", "CreatureCreator", "Creatures");
 
     public static string Run(params string[] commands) => Run(out _, commands);
 

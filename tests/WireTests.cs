@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 using static HostSession;
 
@@ -7,9 +6,6 @@ public class WireTests
 {
     const string A = "World/limbPrefab(Clone)#1", B = "World/limbPrefab(Clone)#2";
     static readonly string TwoLimbs = Import + "\n" + Place(1, 0) + "\n" + Place(-1, 0);
-    static string Drag(float x0, float y0, float x1, float y1) => $"move {x0} {y0}\ndown\nmove {x1} {y1}\nup";
-    static string RightClick(float x, float y) => $"move {x} {y}\ndown 1\nup 1";
-    static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
     [Fact]
     public void NodeLinksTwoLimbsWithAWire()
