@@ -4,7 +4,7 @@ using static HostSession;
 public class PoseTests
 {
     // Limb A at (1, 0) hinged to B at (-1, 0) with limits (-90, 90); a node from B to A, so only B is kinematic.
-    static readonly string Joined = string.Join("\n", Import, Place(1, 0), Place(-1, 0), "press Joint", Drag(1.1f, 0.2f, -0.9f, 0.1f),
+    internal static readonly string Joined = string.Join("\n", Import, Place(1, 0), Place(-1, 0), "press Joint", Drag(1.1f, 0.2f, -0.9f, 0.1f),
         "press Node", Drag(-1, -0.3f, 1, -0.3f), "press Drag", Drag(1.4f, 0.2f, 1.1f, 0.5f));
 
     [Fact]

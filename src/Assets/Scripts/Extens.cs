@@ -8,7 +8,7 @@ public static class Extens
         if (Directory.Exists(folderPath))
         {
             Debug.Log(folderPath);
-            System.Diagnostics.Process.Start(folderPath);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(folderPath) { UseShellExecute = true });
         }
         else
         {
