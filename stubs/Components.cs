@@ -114,7 +114,7 @@ namespace UnityEngine
         public JointAngleLimits2D limits;
     }
 
-    public enum FilterMode { Point, Bilinear }
+    public enum FilterMode { Point }
 
     public class Texture : Object
     {

@@ -39,7 +39,7 @@ namespace UnityEngine
                 resources[resourceName] = prefab;
         }
 
-        public static IEnumerable<GameObject> Tree(GameObject go) =>
+        internal static IEnumerable<GameObject> Tree(GameObject go) =>
             new[] { go }.Concat(go.transform.children.ToArray().SelectMany(c => Tree(c.gameObject)));
 
         internal static IEnumerable<T> Active<T>() =>

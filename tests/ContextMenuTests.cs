@@ -6,9 +6,6 @@ using static HostSession;
 
 public class ContextMenuTests
 {
-    const string Limb = "World/limbPrefab(Clone)";
-    static readonly string OneLimb = Import + "\n" + Place(1, 0);
-
     [Fact]
     public void RightClickOpensTheMenuOfWhatIsUnderTheMouse()
     {

@@ -11,7 +11,11 @@ public static class HostSession
 {
     public const string Import = "press Import\npick {dir}/skin.png\npick flesh.png\npick bone.png";
 
+    public const string Limb = "World/limbPrefab(Clone)";
+
     public static string Place(float x, float y, string entry = "LimbEntry(Clone)") => $"move -3 -1.8\nover {entry}\ndown\nmove {x} {y}\nup";
+
+    public static readonly string OneLimb = Import + "\n" + Place(1, 0);
 
     public static string Drag(float x0, float y0, float x1, float y1) => $"move {x0} {y0}\ndown\nmove {x1} {y1}\nup";
 

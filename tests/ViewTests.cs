@@ -4,9 +4,6 @@ using static HostSession;
 
 public class ViewTests
 {
-    const string Limb = "World/limbPrefab(Clone)";
-    static readonly string OneLimb = Import + "\n" + Place(1, 0);
-
     [Fact]
     public void UpAndDownMoveTheLimbBetweenSortingLayers()
     {
