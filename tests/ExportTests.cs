@@ -8,7 +8,7 @@ public class ExportTests
     [Fact]
     public void ExportWritesTheScriptAndTheLimbSprites()
     {
-        string output = Run(out string dir, PoseTests.Joined, "press Export", "type PopupInput Bob", "press Export#2", "frames 2");
+        string output = Run(out string dir, PoseTests.Joined, RightClick(-1, -0.3f), "press Change Limb Type", "press Torso", "press Export", "type PopupInput Bob", "press Export#2", "frames 2");
         string folder = Path.Combine(Creatures(dir), "Bob0");
         Assert.Contains(folder, output);
         Assert.DoesNotContain("Exception", output);
@@ -21,6 +21,8 @@ public class ExportTests
         Assert.Contains("Limb1Joint.useLimits = true;", script);
         Assert.Contains("Limb2.GetComponent<CirculationBehaviour>().PushesTo = new CirculationBehaviour[]{\n       Limb1.GetComponent<CirculationBehaviour>(),", script);
         Assert.Contains("Limb2.GetComponent<CirculationBehaviour>().IsPump = true;", script);
+        Assert.Contains("Limb1.GetComponent<LimbBehaviour>().HasBrain = false;", script);
+        Assert.Contains("Limb2.GetComponent<LimbBehaviour>().IsLethalToBreak = true;\n  Limb2.GetComponent<LimbBehaviour>().HasBrain = true;", script);
         string[] kinds = { "Skin", "Flesh", "Bone", "Damage" };
         int[][] sizes = { new[] { 16, 32 }, new[] { 14, 30 }, new[] { 12, 28 }, new[] { 16, 32 } };
         for (int limb = 1; limb <= 2; limb++)
