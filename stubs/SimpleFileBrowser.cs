@@ -34,7 +34,7 @@ namespace SimpleFileBrowser
         public static string Folder { get; private set; }
 
         public static void SetFilters(bool showAllFilesFilter, params Filter[] filters) => FileBrowser.filters = filters;
-        public static bool SetDefaultFilter(string defaultFilter) => filters.Any(f => f.extensions.Contains(FileBrowser.defaultFilter = defaultFilter));
+        public static void SetDefaultFilter(string defaultFilter) => FileBrowser.defaultFilter = defaultFilter;
         public static void SetExcludedExtensions(params string[] excludedExtensions) => FileBrowser.excludedExtensions = excludedExtensions;
         public static bool AddQuickLink(string name, string path, Sprite icon = null) => Directory.Exists(path);
 
