@@ -13,11 +13,14 @@ public class LimbTests
     }
 
     [Fact]
-    public void CancelledImportAddsNoEntryAndLogsTheError()
+    public void CancelledSkinEndsTheImportAndCancelledFleshLeavesItOut()
     {
         string output = Run("press Import", "cancel", "show");
-        Assert.Contains("NullReferenceException", output);
+        Assert.DoesNotContain("Exception", output);
         Assert.DoesNotContain("LimbEntry(Clone)", output);
+        output = Run("press Import", "pick {dir}/skin.png", "cancel", "pick bone.png", "show");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("SkinSprite=Sprite 16x32, FleshSprite=null, BoneSprite=Sprite 12x28", Of(output, "limbPrefab", "LimbBehaviour"));
     }
 
     [Fact]
