@@ -66,8 +66,8 @@ public class ImportSprite : MonoBehaviour
             texture.filterMode = FilterMode.Point;
             texture.Apply();
             Flesh = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 35);
+            newPath = System.IO.Path.GetDirectoryName(FileBrowser.Result[0]);
         }
-        if (FileBrowser.Success && FileBrowser.Result.Length > 0) newPath = System.IO.Path.GetDirectoryName(FileBrowser.Result[0]);
         yield return FileBrowser.WaitForLoadDialog(FileBrowser.PickMode.FilesAndFolders, true, newPath, null, "Select Bone Sprite", "Load");
         if (FileBrowser.Success && FileBrowser.Result.Length > 0)
         {
