@@ -15,7 +15,7 @@ public class ImportSprite : MonoBehaviour
     void Start()
     {
         main = this;
-        FileBrowser.SetFilters(true, new global::SimpleFileBrowser.FileBrowser.Filter("Images", ".png"));
+        FileBrowser.SetFilters(true, new FileBrowser.Filter("Images", ".png"));
         FileBrowser.SetDefaultFilter(".png");
         FileBrowser.SetExcludedExtensions(".lnk", ".tmp", ".zip", ".rar", ".exe");
         FileBrowser.AddQuickLink("Users", "C:\\Users", null);
@@ -24,7 +24,7 @@ public class ImportSprite : MonoBehaviour
 
     private IEnumerator ShowLoadDialogCoroutine()
     {
-        FileBrowser.SetFilters(true, new global::SimpleFileBrowser.FileBrowser.Filter("Images", ".png"));
+        FileBrowser.SetFilters(true, new FileBrowser.Filter("Images", ".png"));
         FileBrowser.SetDefaultFilter(".png");
         yield return FileBrowser.WaitForLoadDialog(FileBrowser.PickMode.FilesAndFolders, true, newPath != string.Empty ? newPath : Application.dataPath, null, "Select Skin Sprite", "Load");
         Sprite Skin = null;
