@@ -42,22 +42,22 @@ public class LayerSprite : MonoBehaviour
         {
             case "Default":
                 LimbBehaviour.GetComponent<SpriteRenderer>().sortingLayerName = "Background";
-                GameObject UiPrefaba = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Background.transform,false);
-                UiPrefaba.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
+                GameObject layerEntry = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Background.transform,false);
+                layerEntry.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
                 Global.Main.StartCoroutine(Global.FixTrashUiSystem());
                 Destroy(gameObject);
                 break;
             case "Background":
                 LimbBehaviour.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground";
-                GameObject UiPrefaba2 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Foreground.transform,false);
-                UiPrefaba2.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
+                GameObject layerEntry2 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Foreground.transform,false);
+                layerEntry2.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
                 Global.Main.StartCoroutine(Global.FixTrashUiSystem());
                 Destroy(gameObject);
                 break;
             case "Foreground":
                 LimbBehaviour.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
-                GameObject UiPrefaba3 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Default.transform, false);
-                UiPrefaba3.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
+                GameObject layerEntry3 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Default.transform, false);
+                layerEntry3.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
                 Global.Main.StartCoroutine(Global.FixTrashUiSystem());
                 Destroy(gameObject);
                 break;
@@ -69,22 +69,22 @@ public class LayerSprite : MonoBehaviour
         {
             case "Default":
                 LimbBehaviour.GetComponent<SpriteRenderer>().sortingLayerName = "Foreground";
-                GameObject UiPrefaba = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Foreground.transform, false);
-                UiPrefaba.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
+                GameObject layerEntry = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Foreground.transform, false);
+                layerEntry.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
                 Global.Main.StartCoroutine(Global.FixTrashUiSystem());
                 Destroy(gameObject);
                 break;
             case "Background":
                 LimbBehaviour.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
-                GameObject UiPrefaba2 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Default.transform, false);
-                UiPrefaba2.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
+                GameObject layerEntry2 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Default.transform, false);
+                layerEntry2.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
                 Global.Main.StartCoroutine(Global.FixTrashUiSystem());
                 Destroy(gameObject);
                 break;
             case "Foreground":
                 LimbBehaviour.GetComponent<SpriteRenderer>().sortingLayerName = "Background";
-                GameObject UiPrefaba3 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Background.transform, false);
-                UiPrefaba3.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
+                GameObject layerEntry3 = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Background.transform, false);
+                layerEntry3.GetComponent<LayerSprite>().LimbBehaviour = LimbBehaviour.GetComponent<LimbBehaviour>();
                 Global.Main.StartCoroutine(Global.FixTrashUiSystem());
                 Destroy(gameObject);
                 break;

@@ -11,9 +11,9 @@ public class LimbUIBehaviour : MonoBehaviour, IClickable
         Amount += 1;
             Limb = Instantiate(PlacingThing, ToolbarBehaviour.main.world.transform);
             Limb.SetActive(true);
-        GameObject Thing = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Default.transform, false);
-        Thing.GetComponent<LayerSprite>().LimbBehaviour = Limb.GetComponent<LimbBehaviour>();
-        Thing.GetComponent<LayerSprite>().count = Amount;
+        GameObject layerEntry = Instantiate(LayerManager.Instance.UiPrefab, LayerManager.Instance.Default.transform, false);
+        layerEntry.GetComponent<LayerSprite>().LimbBehaviour = Limb.GetComponent<LimbBehaviour>();
+        layerEntry.GetComponent<LayerSprite>().count = Amount;
         Global.Main.StartCoroutine(Global.FixTrashUiSystem());
             drag = true;
     }
