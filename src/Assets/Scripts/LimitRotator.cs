@@ -17,26 +17,26 @@ public class LimitRotator : MonoBehaviour, IClickable
     {
         if (drag)
         {
-            Vector2 Thing = new Vector2(0, 0);
+            Vector2 limits = new Vector2(0, 0);
             if (X)
             {
-                float Thing2 = Mathf.DeltaAngle(axis.Limits.x, Mathf.Rad2Deg * -Mathf.Atan2(Global.mousePos.y - center.position.y, Global.mousePos.x - center.position.x));
-                Thing = new Vector2(axis.Limits.x + Thing2, axis.Limits.y);
+                float delta = Mathf.DeltaAngle(axis.Limits.x, Mathf.Rad2Deg * -Mathf.Atan2(Global.mousePos.y - center.position.y, Global.mousePos.x - center.position.x));
+                limits = new Vector2(axis.Limits.x + delta, axis.Limits.y);
                 if (Input.GetKey(KeyCode.LeftShift))
                 {
-                    Thing = new Vector2(Snapping.Snap(Thing.x, 45), Thing.y);
+                    limits = new Vector2(Snapping.Snap(limits.x, 45), limits.y);
                 }
             }
             else
             {
-                float Thing2 = Mathf.DeltaAngle(axis.Limits.y, Mathf.Rad2Deg * -Mathf.Atan2(Global.mousePos.y - center.position.y, Global.mousePos.x - center.position.x));
-                Thing = new Vector2(axis.Limits.x, axis.Limits.y + Thing2);
+                float delta = Mathf.DeltaAngle(axis.Limits.y, Mathf.Rad2Deg * -Mathf.Atan2(Global.mousePos.y - center.position.y, Global.mousePos.x - center.position.x));
+                limits = new Vector2(axis.Limits.x, axis.Limits.y + delta);
                 if (Input.GetKey(KeyCode.LeftShift))
                 {
-                    Thing = new Vector2(Thing.x, Snapping.Snap(Thing.y, 45));
+                    limits = new Vector2(limits.x, Snapping.Snap(limits.y, 45));
                 }
             }
-            axis.Limits = Thing;
+            axis.Limits = limits;
         }
     }
 }
