@@ -28,7 +28,7 @@ public class LimbBehaviour : MonoBehaviour, IClickable
     public float est = 0;
 
     public bool UsingLimits = true;
-    Vector2 mousePos;
+    Vector2 hingeAnchor;
     public bool jointAdded;
     Vector2 localOffset;
     public GripLocation Grip;
@@ -167,7 +167,7 @@ public class LimbBehaviour : MonoBehaviour, IClickable
                 {
                     hingeView = Instantiate(Resources.Load<GameObject>("HingeWire"), transform.position, Quaternion.identity);
                     hingeView.transform.SetParent(transform);
-                    mousePos = transform.InverseTransformPoint(Global.mousePos);
+                    hingeAnchor = transform.InverseTransformPoint(Global.mousePos);
                     attachingStuff = true;
                 }
                 break;
@@ -204,7 +204,7 @@ public class LimbBehaviour : MonoBehaviour, IClickable
 
         if (attachingStuff)
         {
-            hingeView.GetComponent<LineRendererUpdater>().From.position = transform.TransformPoint(mousePos);
+            hingeView.GetComponent<LineRendererUpdater>().From.position = transform.TransformPoint(hingeAnchor);
             hingeView.GetComponent<LineRendererUpdater>().To.position = Global.mousePos;
         }
 
@@ -304,7 +304,7 @@ public class LimbBehaviour : MonoBehaviour, IClickable
                         hingeView.GetComponent<EdgeCollider2D>().enabled = true;
                         Joint = new HingeWire
                         {
-                            anchor = mousePos,
+                            anchor = hingeAnchor,
                             connectedAnchor = hit.transform.InverseTransformPoint(Global.mousePos),
                             body = this,
                             connectedBody = hit.transform.gameObject.GetComponent<LimbBehaviour>()
