@@ -40,14 +40,14 @@ public static class Extens
           return val;
         }
     }
-    public static Sprite Flip(this Texture2D text)
+    public static Sprite Flip(this Texture2D texture)
     {
-        Texture2D newTex = new Texture2D(text.width, text.height);
-        for (int y = 0; y < text.height; y++)
+        Texture2D newTex = new Texture2D(texture.width, texture.height);
+        for (int y = 0; y < texture.height; y++)
         {
-            for (int x = text.width - 1; x >= 0; x--)
+            for (int x = texture.width - 1; x >= 0; x--)
             {
-                newTex.SetPixel(x,y,text.GetPixel(text.width - 1 - x, y));
+                newTex.SetPixel(x,y,texture.GetPixel(texture.width - 1 - x, y));
             }
         }
         newTex.filterMode = FilterMode.Point;
