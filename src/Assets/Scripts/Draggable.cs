@@ -13,7 +13,7 @@ public class Draggable : MonoBehaviour, IClickable
             if (Input.GetKey(KeyCode.LeftShift))
             {
                 Vector2 pos2 = Snapping.Snap(Global.mousePos + offset, Vector2.one * Global.pixelSize);
-                transform.position = transform.position = new Vector3(pos2.x, pos2.y, transform.position.z);
+                transform.position = new Vector3(pos2.x, pos2.y, transform.position.z);
             }
             else
             {

@@ -46,7 +46,7 @@ public class VitalPart : GeneralObjectBehaviour, IClickable
             if (Input.GetKey(KeyCode.LeftShift))
             {
                 Vector2 v = UnityEngine.Snapping.Snap(Global.mousePos + offset, Vector2.one * Global.pixelSize);
-                transform.position = transform.position = new Vector3(v.x, v.y, transform.position.z);
+                transform.position = new Vector3(v.x, v.y, transform.position.z);
             }
             else
             {
