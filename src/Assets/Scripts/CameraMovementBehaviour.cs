@@ -23,7 +23,7 @@ public class CameraMovementBehaviour : MonoBehaviour
         }
         if (Input.GetMouseButton(2))
         {
-            Difference = (Vector2)Global.mousePos - (Vector2)transform.position;
+            Difference = Global.mousePos - (Vector2)transform.position;
             Vector2 V = (Vector2)(Origin - Difference);
             transform.position = new Vector3(V.x, V.y, -10);
         }
