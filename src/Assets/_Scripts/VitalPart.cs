@@ -45,7 +45,7 @@ public class VitalPart : GeneralObjectBehaviour, IClickable
             //Drag the gameobject with the mouse & snap it to the grid space
             if (Input.GetKey(KeyCode.LeftShift))
             {
-                Vector2 v = UnityEngine.Snapping.Snap(Global.mousePos + offset, Vector2.one * Global.pixelSize);
+                Vector2 v = Snapping.Snap(Global.mousePos + offset, Vector2.one * Global.pixelSize);
                 transform.position = new Vector3(v.x, v.y, transform.position.z);
             }
             else
