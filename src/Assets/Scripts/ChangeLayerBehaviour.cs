@@ -3,17 +3,17 @@ using UnityEngine.SceneManagement;
 
 public class ChangeLayerBehaviour : MonoBehaviour
 {
-    int i;
+    int spriteIndex;
     public void click()
     {
-        i++;
-        if (i == 3)
+        spriteIndex++;
+        if (spriteIndex == 3)
         {
-            i = 0;
+            spriteIndex = 0;
         }
         foreach (var limb in Global.limbsInWorld)
         {
-            limb.gameObject.GetComponent<SpriteRenderer>().sprite = i == 0 ? limb.SkinSprite : i == 1 ? limb.FleshSprite : limb.BoneSprite;
+            limb.gameObject.GetComponent<SpriteRenderer>().sprite = spriteIndex == 0 ? limb.SkinSprite : spriteIndex == 1 ? limb.FleshSprite : limb.BoneSprite;
         }
     }
 }
