@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class DisableWireView : MonoBehaviour
 {
-    bool used;
+    bool hidden;
     public static List<NodeConnection> nodes = new List<NodeConnection>();
     public static List<LineRendererUpdater> hinges = new List<LineRendererUpdater>();
 
@@ -16,7 +16,7 @@ public class DisableWireView : MonoBehaviour
 
     public void Click()
     {
-        if (!used)
+        if (!hidden)
         {
             if (Wire == WireThing.Hinges)
             {
@@ -53,7 +53,7 @@ public class DisableWireView : MonoBehaviour
                 }
             }
         }
-        used = !used;
+        hidden = !hidden;
     }
 
 }
