@@ -54,7 +54,10 @@ public class ImportSprite : MonoBehaviour
             damTexture.Apply();
             Dam = Sprite.Create(damTexture, new Rect(0, 0, damTexture.width, damTexture.height), new Vector2(0.5f, 0.5f), 35);
         }
-        if (!FileBrowser.Success || FileBrowser.Result.Length == 0) yield break;
+        else
+        {
+            yield break;
+        }
         newPath = System.IO.Path.GetDirectoryName(FileBrowser.Result[0]);
         yield return FileBrowser.WaitForLoadDialog(FileBrowser.PickMode.FilesAndFolders, true, newPath, null, "Select Flesh Sprite", "Load");
         if (FileBrowser.Success && FileBrowser.Result.Length > 0)
